@@ -3,7 +3,7 @@
 /// scoring, each stepping roughly in declared order.
 /// </summary>
 public enum enumGamePhase{STANDBY, STARTUP, RUN, OVER, ENDING}
-public enum enumMenuPhase{STANDBY, STARTUP, RUN, DONE, GAME1,GAME2,GAME3,HELP, ENDING ,QUIT}
+public enum enumMenuPhase{STANDBY, STARTUP, RUN, DONE, GAME1,GAME2,GAME3,HELP, ENDING ,QUIT, STOP}
 public enum enumMenuCommand{NONE, START, HELP, QUIT}
 public enum enumCubePhase{IDLE, ENTER, HOLD, FALL, STOP, MARK, OVER, EXIT}
 public enum enumTestStatus{IDLE, ENTER, FALL,STOP,DONE,MARK,OUT,OVER}
