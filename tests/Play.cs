@@ -56,5 +56,9 @@ static class Play
 		Engine.Press(buttons);
 	}
 
+	/// <summary>The text of the label drawn in the last frame with its corner at this screen point.</summary>
+	public static string LabelAt(float x, float y) =>
+		Engine.Drawn.FirstOrDefault(item => item.kind == "label" && item.screenRect.x == x && item.screenRect.y == y).text;
+
 	public static Rect Screen(string shown) => Engine.Drawn.First(item => item.ToString() == shown).screenRect;
 }
