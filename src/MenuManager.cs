@@ -188,9 +188,9 @@ public class MenuManager : MonoBehaviour
 			if(theLevel!=itsGameBgmLevel)
 			{
 				itsGameBgmLevel = theLevel;
-				// Outside STANDBY the game level is only stored. StartMenu applies it to BgmPlayer
-				// when the menu closes.
-				if(itsMenuPhase==enumMenuPhase.STANDBY)
+				// The game music plays in STANDBY and the game phases, so there the game level applies
+				// at once. Elsewhere it is only stored; StartMenu applies it when the menu closes.
+				if(itsMenuPhase==enumMenuPhase.STANDBY||(enumMenuPhase.GAME1<=itsMenuPhase&&itsMenuPhase<=enumMenuPhase.GAME3))
 					BgmPlayer.itsSoundVolume = itsGameBgmLevel;
 				isVolumeLevelUp = true;
 			}
@@ -199,10 +199,10 @@ public class MenuManager : MonoBehaviour
 			if(theLevel!=itsMenuBgmLevel)
 			{
 				itsMenuBgmLevel = theLevel;
-				// The BGM volume follows the menu level in every phase except STANDBY, where the
-				// game level is live. The slider change applies at once only to whichever level is
-				// currently playing.
-				if(itsMenuPhase!=enumMenuPhase.STANDBY)
+				// The BGM volume follows the menu level in every phase except STANDBY and the game
+				// phases, where the game level is live. The slider change applies at once only to
+				// whichever level is currently playing.
+				if(itsMenuPhase!=enumMenuPhase.STANDBY&&(itsMenuPhase<enumMenuPhase.GAME1||enumMenuPhase.GAME3<itsMenuPhase))
 					BgmPlayer.itsSoundVolume = itsMenuBgmLevel;
 				isVolumeLevelUp = true;
 			}

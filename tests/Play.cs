@@ -11,6 +11,11 @@ using Xunit;
 /// with a PlayerPrefs file of the test's own.</summary>
 static class Play
 {
+	/// <summary>Screenshots go to the desktop folder, which must exist before the first scene starts.</summary>
+	static Play() => Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Desktop"));
+
+	public static string Desktop => Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+
 	/// <summary>A new PlayerPrefs file for a test, with the given lines.</summary>
 	public static string Prefs(params string[] lines)
 	{
