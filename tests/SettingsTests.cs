@@ -35,14 +35,17 @@ public class SettingsTests
 	[Fact]
 	public void TheTopTenOutliveTheProgramAndALowerScoreIsMarkedOut()
 	{
-		string prefs = Play.Prefs(Enumerable.Range(1, 10).Select(i => $"UserPrefs_ScoreRecord_{i:D2}={1100 - i * 100}").Append("Other=7").ToArray());
+		// The round's score, 5, ties with the tenth entry, which it does not displace.
+		string prefs = Play.Prefs(Enumerable.Range(1, 9).Select(i => $"UserPrefs_ScoreRecord_{i:D2}={1100 - i * 100}")
+			.Append("UserPrefs_ScoreRecord_10=5").Append("Other=7").ToArray());
 		UnityEngine.Random.InitState(6);
 		var lines = Play.Script("3 click 700 175;140 wait", prefs);
-		Assert.Equal(0.1f, Play.At(lines, "label 1000 | 900 | 800 | 700 | 600 | 500 | 400 | 300 | 200 | 100"));
+		Assert.Equal(0.1f, Play.At(lines, "label 1000 | 900 | 800 | 700 | 600 | 500 | 400 | 300 | 200 | 5"));
 		float over = Play.At(lines, "label Game Over");
 		Assert.InRange(Play.At(lines, "label ↓ :", over), over, over + 10);
 		var saved = File.ReadAllLines(prefs);
-		Assert.Contains("UserPrefs_ScoreRecord_10=100", saved);
+		Assert.Contains("UserPrefs_ScoreRecord_09=200", saved);
+		Assert.Contains("UserPrefs_ScoreRecord_10=5", saved);
 		Assert.Contains("Other=7", saved);
 	}
 }
