@@ -32,7 +32,7 @@ public static class Player
 				errors.WriteLine("skipped, does not read: " + line);
 				continue;
 			}
-			while (!Engine.HasQuit && Engine.NextTime < time - 1e-4f) shown = Frame(output, shown);
+			while (!Engine.HasQuit && Time.time < time - 1e-4f) shown = Frame(output, shown);
 			if (!Engine.HasQuit) command();
 		}
 		Engine.End();
@@ -61,7 +61,7 @@ public static class Player
 	/// quit; returns what it drew.</summary>
 	static HashSet<string> Frame(TextWriter output, HashSet<string> before)
 	{
-		string time = Engine.NextTime.ToString("0.00", CultureInfo.InvariantCulture);
+		string time = Time.time.ToString("0.00", CultureInfo.InvariantCulture);
 		int logged = Engine.Log.Count;
 		Engine.RunFrame();
 		var drawn = new HashSet<string>();

@@ -57,7 +57,7 @@ static class Play
 	/// <summary>Runs frames up to the time, then presses the buttons for the next frame.</summary>
 	public static void Until(float time, params string[] buttons)
 	{
-		while (Engine.NextTime < time - 1e-4f) Engine.RunFrame();
+		while (Time.time < time - 1e-4f) Engine.RunFrame();
 		Engine.Press(buttons);
 	}
 

@@ -60,9 +60,6 @@ namespace UnityEngine
 		/// <summary>A mouse click at a screen pixel, (0, 0) top left, in the next frame.</summary>
 		public static void Click(float x, float y) => itsNextClicks.Add(new Vector2(x, y));
 
-		/// <summary>Time.time of the next frame to run.</summary>
-		public static float NextTime => (float)(itsFrame / 60.0);
-
 		public static void RunFrame()
 		{
 			(itsPressed, itsNextPressed) = (itsNextPressed, itsPressed);
