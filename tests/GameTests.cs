@@ -27,11 +27,12 @@ public class GameTests
 	public void ACubeEachBarTurnsWhileItHoldsThenFallsAndStacks()
 	{
 		Random.InitState(1);
-		var lines = Play.Script("3 click 700 175;7.3 TurnL;7.6 TurnL TurnR;25 wait");
+		var lines = Play.Script("3 click 700 175;7.3 TurnL;7.6 TurnL TurnR;9 TurnR;25 wait");
 		Transform cube = Cube(0);
 		Assert.Equal(0.7071f, cube.rotation.z, 3);
 		// The arm that stood above the cube now stands at its left.
 		Assert.True(cube.Find("CubeLink(Clone)").position.x < -3.7f);
+		Assert.Equal(-0.7071f, Cube(1).rotation.w, 3);
 		Assert.Equal(1.71f, Play.At(lines, "label 2") - Play.At(lines, "label 1", 6), 2);
 		Assert.Equal(new Vector3(-3.5f, -4.5f, 0).ToString(), cube.position.ToString());
 		Assert.Equal(new Vector3(-3.5f, -3.5f, 0).ToString(), Cube(8).position.ToString());
