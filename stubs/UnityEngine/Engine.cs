@@ -122,7 +122,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in LiveObjects())
 				foreach (Component c in g.itsComponents.ToArray())
-					if (c is MonoBehaviour b && b.itsAwoken && !g.itsDestroyed) yield return b;
+					if (c is MonoBehaviour b && b.itsAwoken) yield return b;
 		}
 
 		internal static void Awake(Component c)
@@ -141,12 +141,15 @@ namespace UnityEngine
 				itsMethods[(b.GetType(), name)] = m = b.GetType().GetMethod(name,
 					BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 			if (m == null) return;
-			try
-			{
-				if (m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, null, null) is IEnumerator routine)
-					StartCoroutine(b, routine);
-			}
+			try { Invoke(b, m, null); }
 			catch (Exception e) { LogException(e); }
+		}
+
+		/// <summary>Calls the method; one that returns IEnumerator is started as a coroutine of its component.</summary>
+		internal static void Invoke(Component c, MethodInfo m, object[] args)
+		{
+			if (m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null) is IEnumerator routine)
+				StartCoroutine((MonoBehaviour)c, routine);
 		}
 
 		static void LogException(Exception e) => Log.Add(e.GetType().Name + ": " + e.Message);
@@ -169,10 +172,9 @@ namespace UnityEngine
 				LogException(e);
 				return false;
 			}
-			r.frame = itsFrame + 1;
-			r.time = 0;
 			r.endOfFrame = r.body.Current is WaitForEndOfFrame;
-			if (r.endOfFrame) r.frame = itsFrame;
+			r.frame = r.endOfFrame ? itsFrame : itsFrame + 1;
+			r.time = 0;
 			if (r.body.Current is WaitForSeconds wait) r.time = Time.time + wait.itsSeconds;
 			return true;
 		}

@@ -123,9 +123,7 @@ namespace UnityEngine
 			{
 				MethodInfo m = c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
 					null, Array.ConvertAll(args, a => a.GetType()), null);
-				if (m == null) continue;
-				object result = m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null);
-				if (result is IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
+				if (m != null) Engine.Invoke(c, m, args);
 			}
 		}
 	}
