@@ -203,8 +203,14 @@ public class GameCubeRule : MonoBehaviour
 	
 	public virtual void DeleteCube()
 	{
+		int index = XyToIndex(this.itsPosX, this.itsPosY);
+		
 		this.itsTestStatus = enumTestStatus.IDLE;
-		itsMapTable[XyToIndex(this.itsPosX, this.itsPosY)] = null;
+		// A cube withdrawn before it lands is in row 10, off the map, or holds an old cell that
+		// another cube may have taken since.
+		if (index < itsMapTable.Length && itsMapTable[index] == this) {
+			itsMapTable[index] = null;
+		}
 	}
 	
 	public virtual int SearchCubeMain()

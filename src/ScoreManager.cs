@@ -78,9 +78,10 @@ public class ScoreManager : MonoBehaviour {
 		useGUILayout = false;
 		GUI.matrix = itsGuiMatrix;
 		GUI.BeginGroup (new Rect (10, 10, 580, 480));
+		// OnGUI runs for each GUI event; the fades and moves step only on the frame's one repaint.
 		switch (itsPhase){
 		case 1:
-			itsDisplayAlpha += 5 * Time.deltaTime;
+			if (Event.current.type == EventType.Repaint) itsDisplayAlpha += 5 * Time.deltaTime;
 			float temp0 = Mathf.Clamp01 (itsDisplayAlpha);		Color tempColor0 = itsLabelStyle2.normal.textColor;
 			tempColor0.a = temp0;		itsLabelStyle2.normal.textColor = tempColor0;
 			float temp1 = Mathf.Clamp01 (itsDisplayAlpha);		Color tempColor1 = itsScoreStyle2.normal.textColor;
@@ -101,7 +102,7 @@ public class ScoreManager : MonoBehaviour {
 			if (itsScoreRank < 11)	GUI.Label ( new Rect (itsScorePosX, itsScorePosY, 145, 35), itsScoreString, itsScoreStyle1);
 			break;
 		case 3:
-			itsDisplayAlpha -= 0.5f * Time.deltaTime;
+			if (Event.current.type == EventType.Repaint) itsDisplayAlpha -= 0.5f * Time.deltaTime;
 			float temp2 = Mathf.Clamp01 (itsDisplayAlpha);		Color tempColor2 = itsLabelStyle2.normal.textColor;
 			tempColor2.a = temp2;		itsLabelStyle2.normal.textColor = tempColor2;
 			float temp3 = Mathf.Clamp01 (itsDisplayAlpha);		Color tempColor3 = itsScoreStyle1.normal.textColor;
@@ -132,7 +133,7 @@ public class ScoreManager : MonoBehaviour {
 			if (0 < itsBonusPoint) {
 				// At 186.6 per second the bonus line moves 80 units, from 263 to the rate row at
 				// 343, in about 0.43 seconds, then moves on to 423.
-				itsBonusMove += 186.6f * Time.deltaTime;		itsBonusPosY = Mathf.RoundToInt (itsBonusMove + 263);
+				if (Event.current.type == EventType.Repaint) itsBonusMove += 186.6f * Time.deltaTime;		itsBonusPosY = Mathf.RoundToInt (itsBonusMove + 263);
 				if (0 < itsBonusRate) {
 					if (itsBonusPosY < 263 + 20 * 4) {
 						GUI.Label ( new Rect ( 35, 320, 110, 25), "Bonus Rate", itsLabelStyle1);
@@ -156,7 +157,7 @@ public class ScoreManager : MonoBehaviour {
 			}
 			break;
 		case 7:
-			itsScoreMove += Time.deltaTime;
+			if (Event.current.type == EventType.Repaint) itsScoreMove += Time.deltaTime;
 			if (1 <= itsScoreMove) {
 				itsScorePosX = 325;
 				if (itsScoreRank < 11) itsScorePosY = 100 + itsScoreRank * 34;

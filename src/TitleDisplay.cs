@@ -24,6 +24,8 @@ public class TitleDisplay : MonoBehaviour {
 	
 	public virtual void  OnGUI (){
 		if (itsTitlePhase != enumTitlePhase.HIDE) {
+			// OnGUI runs for each GUI event; the banner moves only on the frame's one repaint.
+			if (Event.current.type == EventType.Repaint)
 			switch (itsTitlePhase){
 			case enumTitlePhase.OPENING:
 				itsGoupPosY += 150 * Time.deltaTime;

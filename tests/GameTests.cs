@@ -72,6 +72,15 @@ public class GameTests
 		Assert.True(Play.At(lines, "button StartBtn", over) > over);
 		Assert.All(Object.FindObjectsOfType(typeof(GameCubeAction)), cube => Assert.Equal(10, ((Component)cube).transform.position.y));
 		Assert.DoesNotContain(lines, line => line.Contains(" print "));
+		// A cube still falling, off the board's rows, is withdrawn too.
+		Play.Scene();
+		Play.Until(3);
+		Engine.Click(700, 175);
+		Play.Until(8.2f);
+		GameObject.Find("GameCubes").GetComponent<GameCubesManager>().WithdrawCubes();
+		Play.Until(8.4f);
+		Assert.Equal(10, Cube(0).position.y);
+		Assert.Empty(Engine.Log);
 	}
 
 	[Fact]

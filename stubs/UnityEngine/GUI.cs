@@ -24,6 +24,16 @@ namespace UnityEngine
 		public string text { get; }
 	}
 
+	public enum EventType { Repaint }
+
+	/// <summary>The event of an OnGUI call. OnGUI runs once a frame here, as the frame's repaint, which
+	/// also takes the frame's click.</summary>
+	public class Event
+	{
+		public static Event current { get; } = new Event();
+		public EventType type => EventType.Repaint;
+	}
+
 	public static class GUI
 	{
 		public static Matrix4x4 matrix = Matrix4x4.identity;
