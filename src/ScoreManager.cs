@@ -133,7 +133,8 @@ public class ScoreManager : MonoBehaviour {
 			if (0 < itsBonusPoint) {
 				// At 186.6 per second the bonus line moves 80 units, from 263 to the rate row at
 				// 343, in about 0.43 seconds, then moves on to 423.
-				if (Event.current.type == EventType.Repaint) itsBonusMove += 186.6f * Time.deltaTime;		itsBonusPosY = Mathf.RoundToInt (itsBonusMove + 263);
+				if (Event.current.type == EventType.Repaint) itsBonusMove += 186.6f * Time.deltaTime;
+				itsBonusPosY = Mathf.RoundToInt (itsBonusMove + 263);
 				if (0 < itsBonusRate) {
 					if (itsBonusPosY < 263 + 20 * 4) {
 						GUI.Label ( new Rect ( 35, 320, 110, 25), "Bonus Rate", itsLabelStyle1);
