@@ -42,9 +42,9 @@ public class GameCubeAction : MonoBehaviour
 			GameCubeAction.itsWait1 = 0.42857143f;
 			GameCubeAction.itsWait2 = GameCubeAction.itsWait1 * 2;
 			// Negative y, so every speed points down.
-			GameCubeAction.itsSpeed1 = Vector3.up * (- 0x2 / GameCubeAction.itsWait1);
+			GameCubeAction.itsSpeed1 = Vector3.up * (- 2 / GameCubeAction.itsWait1);
 			// Falling is three times the entry speed, about -14 units per second.
-			GameCubeAction.itsSpeed2 = GameCubeAction.itsSpeed1 * 0x3;
+			GameCubeAction.itsSpeed2 = GameCubeAction.itsSpeed1 * 3;
 			// Negative, so the landing test compares one frame and a little more of fall ahead of
 			// the hit cube's top.
 			GameCubeAction.itsStopMargin = GameCubeAction.itsSpeed2.y * 1.1f;
@@ -58,8 +58,8 @@ public class GameCubeAction : MonoBehaviour
 		
 		this.itsPhase = enumCubePhase.IDLE;
 		this.itsBasePosition = this.itsTransform.position;
-		this.itsDirection = 0x0;
-		this.itsTurningStatus = 0x0;
+		this.itsDirection = 0;
+		this.itsTurningStatus = 0;
 	}
 	
 	public virtual void Update()
@@ -75,18 +75,18 @@ public class GameCubeAction : MonoBehaviour
 			case enumCubePhase.HOLD:
 				// A turn starts only when no turn is running, and pressing TurnL and TurnR in one
 				// frame does nothing.
-				if ((this.itsTurningStatus == 0x0) && (!Input.GetButtonDown("Void"))) {
+				if ((this.itsTurningStatus == 0) && (!Input.GetButtonDown("Void"))) {
 					if (Input.GetButtonDown("TurnL")) {
 						if (!Input.GetButtonDown("TurnR")) {
-							this.itsTurningStatus = 0x1;
+							this.itsTurningStatus = 1;
 							// itsDirection stays in 0..3 and wraps: TurnL takes 3 to 0, TurnR
 							// takes 0 to 3.
-							this.itsDirection = (this.itsDirection >= 0x3 ? 0x0 : this.itsDirection + 0x1);
+							this.itsDirection = (this.itsDirection >= 3 ? 0 : this.itsDirection + 1);
 							this.itsTurningTime = Time.time + 0.158f;
 						}
 					}else if (Input.GetButtonDown("TurnR")) {
-						this.itsTurningStatus = - 0x1;
-						this.itsDirection = (0x0 >= this.itsDirection ? 0x3 : this.itsDirection - 0x1);
+						this.itsTurningStatus = - 1;
+						this.itsDirection = (0 >= this.itsDirection ? 3 : this.itsDirection - 1);
 						this.itsTurningTime = Time.time + 0.158f;
 					}
 				}
@@ -121,14 +121,14 @@ public class GameCubeAction : MonoBehaviour
 			break;
 		}
 		
-		if (this.itsTurningStatus != 0x0) {
+		if (this.itsTurningStatus != 0) {
 			if (Time.time < this.itsTurningTime) {
 				 // 540 degrees per second over 0.158 s turns about 85 degrees; the snap below
 				 // fixes the rest to an exact 90-degree step.
 				 this.itsTransform.Rotate(Vector3.forward * 540 * this.itsTurningStatus * Time.deltaTime, Space.World);
 			}else {
-				this.itsTransform.eulerAngles = (Vector3.forward * 0x5A * this.itsDirection);
-				this.itsTurningStatus = 0x0;
+				this.itsTransform.eulerAngles = (Vector3.forward * 90 * this.itsDirection);
+				this.itsTurningStatus = 0;
 			}
 		}
 		
@@ -185,7 +185,7 @@ public class GameCubeAction : MonoBehaviour
 		// Connector cleanup comes first. It restarts the fall of any cube resting on this one,
 		// before the rule removes this cube from the map and the cube goes back to the standby
 		// queue.
-		this.itsParticleSystem.Emit(0x32);
+		this.itsParticleSystem.Emit(50);
 		this.itsConnector.DeleteCube();
 		this.itsRule.DeleteCube();
 		this.itsStandbyQueue.DeleteCube();
@@ -194,8 +194,8 @@ public class GameCubeAction : MonoBehaviour
 		// Goes back to the place it had at Awake, hidden from play until it is used again.
 		this.itsTransform.position = this.itsBasePosition;
 		this.itsTransform.rotation = Quaternion.identity;
-		this.itsDirection = 0x0;
-		this.itsTurningStatus = 0x0;
+		this.itsDirection = 0;
+		this.itsTurningStatus = 0;
 	}
 	
 	public virtual IEnumerator Withdraw()
@@ -207,7 +207,7 @@ public class GameCubeAction : MonoBehaviour
 			
 			yield return null;
 			
-			this.itsParticleSystem.Emit(0x32);
+			this.itsParticleSystem.Emit(50);
 			this.itsConnector.DeleteCube();
 			this.itsRule.DeleteCube();
 			this.itsStandbyQueue.DeleteCube();
@@ -215,8 +215,8 @@ public class GameCubeAction : MonoBehaviour
 			this.itsPhase = enumCubePhase.IDLE;
 			this.itsTransform.position = this.itsBasePosition;
 			this.itsTransform.rotation = Quaternion.identity;
-			this.itsDirection = 0x0;
-			this.itsTurningStatus = 0x0;
+			this.itsDirection = 0;
+			this.itsTurningStatus = 0;
 		}
 	}
 	

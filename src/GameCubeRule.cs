@@ -48,7 +48,7 @@ public class GameCubeRule : MonoBehaviour
 	public virtual void Awake()
 	{
 		int i;
-		i = 0x0;
+		i = 0;
 		
 		this.itsTransform = this.transform;
 		this.itsCubeAction = (GameCubeAction)this.GetComponent(typeof(GameCubeAction));
@@ -56,15 +56,15 @@ public class GameCubeRule : MonoBehaviour
 		
 		this.itsCubeLinkInstance = new GameObject[4]{ null, null, null, null};
 		
-		for (i = 0x0; i < 0x4; i++) {
+		for (i = 0; i < 4; i++) {
 			this.itsCubeLinkInstance[i] = (GameObject)UnityEngine.Object.Instantiate(this.itsCubeLink, this.itsTransform.position + new Vector3(0f, 0.23f, - 0.5f), Quaternion.identity);
 			this.itsCubeLinkInstance[i].transform.parent = this.itsTransform;
-			this.itsCubeLinkInstance[i].transform.RotateAround(this.itsTransform.position, Vector3.forward, i * 0x5A);
+			this.itsCubeLinkInstance[i].transform.RotateAround(this.itsTransform.position, Vector3.forward, i * 90);
 		}
 		
-		this.itsCubeCount = 0x0;
-		this.itsLinkType = 0x0;
-		this.itsLinkRotation = 0x0;
+		this.itsCubeCount = 0;
+		this.itsLinkType = 0;
+		this.itsLinkRotation = 0;
 		
 		this.itsTestStatus = enumTestStatus.IDLE;
 	}
@@ -72,13 +72,13 @@ public class GameCubeRule : MonoBehaviour
 	public virtual void LateUpdate()
 	{
 		int i;
-		i = 0x0;
+		i = 0;
 		
 		if (this.itsTestStatus == enumTestStatus.STOP) {
 			i = this.SearchCubeMain();
 			// Four or more joined cubes score and are removed. Otherwise the group is marked DONE
 			// so it can join later searches.
-			if (0x3 < i) {
+			if (3 < i) {
 				itsScoreManager.AddScore(i, this.itsCubeCount);
 				this.CleanCube(true);
 			}else {
@@ -103,35 +103,35 @@ public class GameCubeRule : MonoBehaviour
 				// Type 1 (single arm) gets less likely as the count grows: at count 48 the
 				// threshold is 0.9 + 0.2 = 1.1, so it never occurs.
 				if (v >= 0.9f + 9.6f / this.itsCubeCount) {
-					this.itsLinkType = 0x1;
+					this.itsLinkType = 1;
 				}else {
 					// Within 0.1..threshold, 70% type 2 and 30% type 3; below 0.1 type 4, below
 					// 0.01 type 5.
-					this.itsLinkType = (UnityEngine.Random.value >= 0.3f ? 0x2 : 0x3);
+					this.itsLinkType = (UnityEngine.Random.value >= 0.3f ? 2 : 3);
 				}
 			}else {
-				this.itsLinkType = 0x4;
+				this.itsLinkType = 4;
 			}
 		}else {
-			this.itsLinkType = 0x5;
+			this.itsLinkType = 5;
 		}
 		
-		this.itsLinkRotation = UnityEngine.Random.Range(0x0, 0x4);
+		this.itsLinkRotation = UnityEngine.Random.Range(0, 4);
 		
 		this.itsLinkHand = new bool[4]{ false, false, false, false};
 		// The arm pattern is turned by a random quarter step, so hand k takes table entry (k -
 		// rotation) mod 4.
 		this.itsLinkHand[this.itsLinkRotation] = itsLinkTableU[this.itsLinkType];
-		this.itsLinkHand[(this.itsLinkRotation + 0x1) % 0x4] = itsLinkTableL[this.itsLinkType];
-		this.itsLinkHand[(this.itsLinkRotation + 0x2) % 0x4] = itsLinkTableD[this.itsLinkType];
-		this.itsLinkHand[(this.itsLinkRotation + 0x3) % 0x4] = itsLinkTableR[this.itsLinkType];
+		this.itsLinkHand[(this.itsLinkRotation + 1) % 4] = itsLinkTableL[this.itsLinkType];
+		this.itsLinkHand[(this.itsLinkRotation + 2) % 4] = itsLinkTableD[this.itsLinkType];
+		this.itsLinkHand[(this.itsLinkRotation + 3) % 4] = itsLinkTableR[this.itsLinkType];
 		
 		this.itsLinkedCube = new GameCubeRule[4]{ null, null, null, null};
 		
-		this.itsCubeLinkInstance[0x0].GetComponent<Renderer>().enabled = this.itsLinkHand[0x0];
-		this.itsCubeLinkInstance[0x1].GetComponent<Renderer>().enabled = this.itsLinkHand[0x1];
-		this.itsCubeLinkInstance[0x2].GetComponent<Renderer>().enabled = this.itsLinkHand[0x2];
-		this.itsCubeLinkInstance[0x3].GetComponent<Renderer>().enabled = this.itsLinkHand[0x3];
+		this.itsCubeLinkInstance[0].GetComponent<Renderer>().enabled = this.itsLinkHand[0];
+		this.itsCubeLinkInstance[1].GetComponent<Renderer>().enabled = this.itsLinkHand[1];
+		this.itsCubeLinkInstance[2].GetComponent<Renderer>().enabled = this.itsLinkHand[2];
+		this.itsCubeLinkInstance[3].GetComponent<Renderer>().enabled = this.itsLinkHand[3];
 		
 		this.itsTestStatus = enumTestStatus.ENTER;
 		
@@ -145,14 +145,14 @@ public class GameCubeRule : MonoBehaviour
 	public virtual void FixRotation(int theRotation)
 	{
 		this.itsActualHand = new bool[4]{ false, false, false, false};
-		this.itsActualHand[theRotation] = this.itsLinkHand[0x0];
-		this.itsActualHand[(theRotation + 0x1) % 0x4] = this.itsLinkHand[0x1];
-		this.itsActualHand[(theRotation + 0x2) % 0x4] = this.itsLinkHand[0x2];
-		this.itsActualHand[(theRotation + 0x3) % 0x4] = this.itsLinkHand[0x3];
+		this.itsActualHand[theRotation] = this.itsLinkHand[0];
+		this.itsActualHand[(theRotation + 1) % 4] = this.itsLinkHand[1];
+		this.itsActualHand[(theRotation + 2) % 4] = this.itsLinkHand[2];
+		this.itsActualHand[(theRotation + 3) % 4] = this.itsLinkHand[3];
 		
 		// Column from x: -3.5 maps to 0 and 3.5 to 7. Row 10 means not yet on the board.
 		this.itsPosX = Mathf.FloorToInt(this.itsTransform.position.x + 4);
-		this.itsPosY = 0xA;
+		this.itsPosY = 10;
 	}
 	
 	public virtual void StopMove()
@@ -219,21 +219,21 @@ public class GameCubeRule : MonoBehaviour
 		cube = null;
 		
 		int count;
-		count = 0x0;
+		count = 0;
 		
 		int temp;
-		temp = 0x0;
+		temp = 0;
 		
 		this.itsTestStatus = enumTestStatus.MARK;
 		count++;
-		for (int i = 0x0; i < 0x4; i++) {
+		for (int i = 0; i < 4; i++) {
 			this.itsLinkedCube[i] = null;
 			
 			if (this.itsActualHand[i]) {
 				cube = this.GetNextCube(i);
 				if (cube) {
-					temp = cube.SearchCubeSub((i + 0x2) % 0x4);
-					if (0x0 < temp) {
+					temp = cube.SearchCubeSub((i + 2) % 4);
+					if (0 < temp) {
 						this.itsLinkedCube[i] = cube;
 						count += temp;
 					}
@@ -251,10 +251,10 @@ public class GameCubeRule : MonoBehaviour
 		cube = null;
 		
 		int count;
-		count = 0x0;
+		count = 0;
 		
 		int temp;
-		temp = 0x0;
+		temp = 0;
 		
 		// Visits only settled cubes not yet in this search. MARK stops loops, and the cube must
 		// have an arm facing back toward the caller.
@@ -262,7 +262,7 @@ public class GameCubeRule : MonoBehaviour
 			if (this.itsActualHand[theDirection]) {
 				this.itsTestStatus = enumTestStatus.MARK;
 				count++;
-				for (int i = 0x0; i < 0x4; i++) {
+				for (int i = 0; i < 4; i++) {
 					this.itsLinkedCube[i] = null;
 					
 					// The arm toward the caller was already counted, so it is skipped.
@@ -270,8 +270,8 @@ public class GameCubeRule : MonoBehaviour
 						if (this.itsActualHand[i]) {
 							cube = this.GetNextCube(i);
 							if (cube) {
-								temp = cube.SearchCubeSub((i + 0x2) % 0x4);
-								if (0x0 < temp) {
+								temp = cube.SearchCubeSub((i + 2) % 4);
+								if (0 < temp) {
 									this.itsLinkedCube[i] = cube;
 									count += temp;
 								}
@@ -293,28 +293,28 @@ public class GameCubeRule : MonoBehaviour
 		
 		cube = null;
 		switch (theDirection) {
-			case 0x0:
+			case 0:
 				// Rows above 8 or columns outside 0..7 give no neighbour.
-				if (this.itsPosY < 0x8) {
-					cube = itsMapTable[XyToIndex(this.itsPosX, this.itsPosY + 0x1)];
+				if (this.itsPosY < 8) {
+					cube = itsMapTable[XyToIndex(this.itsPosX, this.itsPosY + 1)];
 				}
 			break;
 			
-			case 0x1:
-				if (0x0 < this.itsPosX) {
-					cube = itsMapTable[XyToIndex(this.itsPosX - 0x1, this.itsPosY)];
+			case 1:
+				if (0 < this.itsPosX) {
+					cube = itsMapTable[XyToIndex(this.itsPosX - 1, this.itsPosY)];
 				}
 			break;
 			
-			case 0x2:
-				if (0x0 < this.itsPosY) {
-					cube = itsMapTable[XyToIndex(this.itsPosX, this.itsPosY - 0x1)];
+			case 2:
+				if (0 < this.itsPosY) {
+					cube = itsMapTable[XyToIndex(this.itsPosX, this.itsPosY - 1)];
 				}
 			break;
 			
-			case 0x3:
-				if (this.itsPosX < 0x7) {
-					cube = itsMapTable[XyToIndex(this.itsPosX + 0x1, this.itsPosY)];
+			case 3:
+				if (this.itsPosX < 7) {
+					cube = itsMapTable[XyToIndex(this.itsPosX + 1, this.itsPosY)];
 				}
 			break;
 
@@ -326,7 +326,7 @@ public class GameCubeRule : MonoBehaviour
 	public virtual void CleanCube(bool theDeleteFlag)
 	{
 		if (this.itsTestStatus == enumTestStatus.MARK) {
-			for (int i = 0x0; i < 0x4; i++) {
+			for (int i = 0; i < 4; i++) {
 				if (this.itsLinkedCube[i]) {
 					this.itsLinkedCube[i].CleanCube(theDeleteFlag);
 				}
@@ -345,9 +345,9 @@ public class GameCubeRule : MonoBehaviour
 	public static int GetTopHeight()
 	{
 		int index;
-		index = 0x0;
+		index = 0;
 		
-		for (index = 0x47; 0x0 <= index; index--) {
+		for (index = 71; 0 <= index; index--) {
 			if (GameCubeRule.itsMapTable[index]) {
 				break;
 			}
@@ -361,7 +361,7 @@ public class GameCubeRule : MonoBehaviour
 	public static void InitializeTable()
 	{
 		int index;
-		index = 0x0;
+		index = 0;
 		
 		// Lookups and tables are set up only once, but the map is cleared on every call.
 		if (!GameCubeRule.itsGameSequence) {
@@ -377,13 +377,13 @@ public class GameCubeRule : MonoBehaviour
 			GameCubeRule.itsLinkTableR = new bool[6] { 	false, false, false, false, true, true };
 		}
 		
-		for (index = 0x0; index < 72; index++) {
+		for (index = 0; index < 72; index++) {
 			GameCubeRule.itsMapTable[index] = null;
 		}
 	}
 	
 	static int XyToIndex(int theX, int theY)
 	{
-		return theY * 0x8 + theX;
+		return theY * 8 + theX;
 	}
 }

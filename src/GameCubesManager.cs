@@ -17,7 +17,7 @@ public class GameCubesManager : MonoBehaviour
 	
 	public virtual void Awake()
 	{
-		this.itsCubeCounter = 0x0;
+		this.itsCubeCounter = 0;
 		this.itsStandbyQueueTop = null;
 		this.itsStandbyQueueEnd = null;
 	}
@@ -48,7 +48,7 @@ public class GameCubesManager : MonoBehaviour
 			}
 		}else {
 			// New cubes spawn off to the side. Their real position is set below.
-			theCube = (GameObject)UnityEngine.Object.Instantiate(this.itsGameCube, new Vector3(this.itsCubeCounter, 0xA, 0f), Quaternion.identity);
+			theCube = (GameObject)UnityEngine.Object.Instantiate(this.itsGameCube, new Vector3(this.itsCubeCounter, 10, 0f), Quaternion.identity);
 			theCube.name = "GameCube" + itsCubeCounter.ToString("D3");
 			theCube.GetComponent<StandbyQueue>().SetHost(this);
 			child = theCube.transform;
@@ -59,7 +59,7 @@ public class GameCubesManager : MonoBehaviour
 		child.GetComponent<GameCubeRule>().Setup(theCubeCount);
 		// Cubes enter in the columns in turn: count 1 goes to x = -3.5 and count 8 to 3.5, then it
 		// wraps.
-		child.position = new Vector3(((theCubeCount - 0x1) % 0x8) - 3.5f, 6.5f, 0f);
+		child.position = new Vector3(((theCubeCount - 1) % 8) - 3.5f, 6.5f, 0f);
 		
 		StartCoroutine(child.GetComponent<GameCubeAction>().EnterCube());
 	}
