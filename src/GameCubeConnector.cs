@@ -31,7 +31,7 @@ public class GameCubeConnector : MonoBehaviour
 			this.itsHub = this.itsTransform.parent;
 			this.itsTransform.parent = theParent;
 			// The parent Transform must have a GameCubeConnector, or ChildIn fails on null.
-			this.itsParentConnector = (GameCubeConnector)((Component)theParent).GetComponent(typeof(GameCubeConnector));
+			this.itsParentConnector = (GameCubeConnector)theParent.GetComponent(typeof(GameCubeConnector));
 			this.itsParentConnector.ChildIn(this.itsTransform);
 		}
 	}
@@ -52,7 +52,7 @@ public class GameCubeConnector : MonoBehaviour
 	{
 		this.ResetParent();
 		if (this.itsChild) {
-			((GameCubeConnector)((Component)this.itsChild).GetComponent(typeof(GameCubeConnector))).ParentOut();
+			((GameCubeConnector)this.itsChild.GetComponent(typeof(GameCubeConnector))).ParentOut();
 			this.itsChild = null;
 		}
 	}

@@ -168,7 +168,7 @@ public class GameCubeRule : MonoBehaviour
 		// The cube resting on this one also stops and joins the map, one level at a time up the
 		// stack.
 		if (cube) {
-			((GameCubeRule)((Component)cube).GetComponent(typeof(GameCubeRule))).StopMove();
+			((GameCubeRule)cube.GetComponent(typeof(GameCubeRule))).StopMove();
 		}
 	}
 	
@@ -183,7 +183,7 @@ public class GameCubeRule : MonoBehaviour
 		cube = this.itsConnector.RefChild();
 		if (cube) {
 			print("Over Child");
-			((GameCubeRule)((Component)cube).GetComponent(typeof(GameCubeRule))).OverMove();
+			((GameCubeRule)cube.GetComponent(typeof(GameCubeRule))).OverMove();
 		}
 	}
 	
@@ -197,7 +197,7 @@ public class GameCubeRule : MonoBehaviour
 		itsMapTable[XyToIndex(this.itsPosX, this.itsPosY)] = null;
 		itsChild = this.itsConnector.RefChild();
 		if (itsChild) {
-			((GameCubeRule)((Component)itsChild).GetComponent(typeof(GameCubeRule))).StartMove();
+			((GameCubeRule)itsChild.GetComponent(typeof(GameCubeRule))).StartMove();
 		}
 	}
 	
@@ -366,7 +366,7 @@ public class GameCubeRule : MonoBehaviour
 		// Lookups and tables are set up only once, but the map is cleared on every call.
 		if (!GameCubeRule.itsGameSequence) {
 			GameCubeRule.itsGameSequence = (GameSequence)GameObject.Find("GameWorldController").GetComponent(typeof(GameSequence));
-			GameCubeRule.itsScoreManager = (ScoreManager)((Component)GameCubeRule.itsGameSequence).GetComponent(typeof(ScoreManager));
+			GameCubeRule.itsScoreManager = (ScoreManager)GameCubeRule.itsGameSequence.GetComponent(typeof(ScoreManager));
 			
 			GameCubeRule.itsMapTable = new GameCubeRule[72];
 			// Arm tables by type, in the order up/left/down/right: none, 1 arm, L-shape, straight,
