@@ -42,22 +42,18 @@ public class BgmPlayer : MonoBehaviour {
 	}
 	
 	public virtual void  Update (){
-		int temp0;
-		temp0 = itsBeatCount;
+		int lastBeatCount = itsBeatCount;
 		// Beat is 1 based and capped at itsBeatTotal. Before itsStartOffset it is negative, so it
 		// wraps onto the previous loop or, in the first loop, gives 0.
 		itsBeatCount = Mathf.Min (Mathf.FloorToInt ((Time.time - itsStartOffset - itsLoopStart) / itsLoopTime * itsBeatTotal) + 1, itsBeatTotal);
-		{
-			int item = itsBeatCount;
-			if (item != temp0) {
-				if (itsBeatCount < 0)
-					if (1 < itsLoopCount)	itsBeatCount += itsBeatTotal;
-					else					itsBeatCount = 0;
-				// The public loop count moves only once the first beat of the new loop arrives,
-				// not when the clip restarts.
-				if (itsBgmLoopCount < itsLoopCount)
-					if (0 < itsBeatCount)	itsBgmLoopCount = itsLoopCount;
-			}
+		if (itsBeatCount != lastBeatCount) {
+			if (itsBeatCount < 0)
+				if (1 < itsLoopCount)	itsBeatCount += itsBeatTotal;
+				else					itsBeatCount = 0;
+			// The public loop count moves only once the first beat of the new loop arrives,
+			// not when the clip restarts.
+			if (itsBgmLoopCount < itsLoopCount)
+				if (0 < itsBeatCount)	itsBgmLoopCount = itsLoopCount;
 		}
 		if (0 < itsFadeSpeed) {
 			itsFadeScale -= itsFadeSpeed * Time.deltaTime;

@@ -65,7 +65,6 @@ public class GameCubeAction : MonoBehaviour
 	public virtual void Update()
 	{
 		RaycastHit R;
-		R = new RaycastHit();
 		
 		switch (this.itsPhase) {
 			case enumCubePhase.ENTER:
@@ -131,8 +130,6 @@ public class GameCubeAction : MonoBehaviour
 				this.itsTurningStatus = 0;
 			}
 		}
-		
-		return;
 	}
 	
 	/// <summary>

@@ -41,10 +41,6 @@ public class GameCubeRule : MonoBehaviour
 	
 	enumTestStatus itsTestStatus;
 	
-	public GameCubeRule()
-	{
-	}
-	
 	public virtual void Awake()
 	{
 		int i;
@@ -85,8 +81,6 @@ public class GameCubeRule : MonoBehaviour
 				this.CleanCube(false);
 			}
 		}
-		
-		return;
 	}
 	
 	public virtual void Setup(int theCount)
@@ -134,8 +128,6 @@ public class GameCubeRule : MonoBehaviour
 		this.itsCubeLinkInstance[3].GetComponent<Renderer>().enabled = this.itsLinkHand[3];
 		
 		this.itsTestStatus = enumTestStatus.ENTER;
-		
-		return;
 	}
 	
 	/// <summary>
@@ -291,7 +283,6 @@ public class GameCubeRule : MonoBehaviour
 		GameCubeRule cube;
 		cube = null;
 		
-		cube = null;
 		switch (theDirection) {
 			case 0:
 				// Rows above 8 or columns outside 0..7 give no neighbour.

@@ -11,10 +11,6 @@ public class GameCubesManager : MonoBehaviour
 	StandbyQueue itsStandbyQueueTop;
 	StandbyQueue itsStandbyQueueEnd;
 	
-	public GameCubesManager()
-	{
-	}
-	
 	public virtual void Awake()
 	{
 		this.itsCubeCounter = 0;

@@ -82,10 +82,10 @@ public class ScoreManager : MonoBehaviour {
 		switch (itsPhase){
 		case 1:
 			if (Event.current.type == EventType.Repaint) itsDisplayAlpha += 5 * Time.deltaTime;
-			float temp0 = Mathf.Clamp01 (itsDisplayAlpha);		Color tempColor0 = itsLabelStyle2.normal.textColor;
-			tempColor0.a = temp0;		itsLabelStyle2.normal.textColor = tempColor0;
-			float temp1 = Mathf.Clamp01 (itsDisplayAlpha);		Color tempColor1 = itsScoreStyle2.normal.textColor;
-			tempColor1.a = temp1;		itsScoreStyle2.normal.textColor = tempColor1;
+			Color tempColor0 = itsLabelStyle2.normal.textColor;
+			tempColor0.a = Mathf.Clamp01 (itsDisplayAlpha);		itsLabelStyle2.normal.textColor = tempColor0;
+			Color tempColor1 = itsScoreStyle2.normal.textColor;
+			tempColor1.a = Mathf.Clamp01 (itsDisplayAlpha);		itsScoreStyle2.normal.textColor = tempColor1;
 			GUI.Label (new Rect (300,  60, 180, 35), "High Score", itsLabelStyle2);
 			GUI.Label (new Rect (275, 100,  50, 350), itsIndexString, itsScoreStyle2);
 			if (0 < itsScoreRank) GUI.Label (new Rect (325, 100, 145, 350), itsHighscoreStringH, itsScoreStyle2);
@@ -103,12 +103,12 @@ public class ScoreManager : MonoBehaviour {
 			break;
 		case 3:
 			if (Event.current.type == EventType.Repaint) itsDisplayAlpha -= 0.5f * Time.deltaTime;
-			float temp2 = Mathf.Clamp01 (itsDisplayAlpha);		Color tempColor2 = itsLabelStyle2.normal.textColor;
-			tempColor2.a = temp2;		itsLabelStyle2.normal.textColor = tempColor2;
-			float temp3 = Mathf.Clamp01 (itsDisplayAlpha);		Color tempColor3 = itsScoreStyle1.normal.textColor;
-			tempColor3.a = temp3;		itsScoreStyle1.normal.textColor = tempColor3;
-			float temp4 = Mathf.Clamp01 (itsDisplayAlpha);		Color tempColor4 = itsScoreStyle2.normal.textColor;
-			tempColor4.a = temp4;		itsScoreStyle2.normal.textColor = tempColor4;
+			Color tempColor2 = itsLabelStyle2.normal.textColor;
+			tempColor2.a = Mathf.Clamp01 (itsDisplayAlpha);		itsLabelStyle2.normal.textColor = tempColor2;
+			Color tempColor3 = itsScoreStyle1.normal.textColor;
+			tempColor3.a = Mathf.Clamp01 (itsDisplayAlpha);		itsScoreStyle1.normal.textColor = tempColor3;
+			Color tempColor4 = itsScoreStyle2.normal.textColor;
+			tempColor4.a = Mathf.Clamp01 (itsDisplayAlpha);		itsScoreStyle2.normal.textColor = tempColor4;
 			GUI.Label (new Rect (300,  60, 180, 35), "High Score", itsLabelStyle2);
 			GUI.Label (new Rect (275, 100,  50, 350), itsIndexString, itsScoreStyle2);
 			if (itsScoreRank == 10)	GUI.Label ( new Rect (275, itsScorePosY,  50, 35), itsOutString, itsScoreStyle1);
@@ -172,8 +172,8 @@ public class ScoreManager : MonoBehaviour {
 					itsScorePosY = 423 - Mathf.RoundToInt (itsScoreMove * ( 323 - itsScoreRank * 34));
 				}
 			}
-			float temp5 = Mathf.Clamp01 (1 - itsScoreMove);		Color tempColor5 = itsLabelStyle1.normal.textColor;
-			tempColor5.a = temp5;		itsLabelStyle1.normal.textColor = tempColor5;
+			Color tempColor5 = itsLabelStyle1.normal.textColor;
+			tempColor5.a = Mathf.Clamp01 (1 - itsScoreMove);		itsLabelStyle1.normal.textColor = tempColor5;
 			GUI.Label ( new Rect ( 35, 400, 110, 25), "Score", itsLabelStyle1);
 			GUI.Label ( new Rect (300,  60, 180, 35), "High Score", itsLabelStyle2);
 			GUI.Label ( new Rect (275, 100,  50, 350), itsIndexString, itsScoreStyle2);
@@ -222,14 +222,14 @@ public class ScoreManager : MonoBehaviour {
 	}
 
 	public virtual void  StartGame (){
-		float temp0 = 1;		Color tempColor0 = itsLabelStyle1.normal.textColor;
-		tempColor0.a = temp0;		itsLabelStyle1.normal.textColor = tempColor0;
-		float temp1 = 1;		Color tempColor1 = itsLabelStyle2.normal.textColor;
-		tempColor1.a = temp1;		itsLabelStyle2.normal.textColor = tempColor1;
-		float temp2 = 1;		Color tempColor2 = itsScoreStyle1.normal.textColor;
-		tempColor2.a = temp2;		itsScoreStyle1.normal.textColor = tempColor2;
-		float temp3 = 1;		Color tempColor3 = itsScoreStyle2.normal.textColor;
-		tempColor3.a = temp3;		itsScoreStyle2.normal.textColor = tempColor3;
+		Color tempColor0 = itsLabelStyle1.normal.textColor;
+		tempColor0.a = 1;		itsLabelStyle1.normal.textColor = tempColor0;
+		Color tempColor1 = itsLabelStyle2.normal.textColor;
+		tempColor1.a = 1;		itsLabelStyle2.normal.textColor = tempColor1;
+		Color tempColor2 = itsScoreStyle1.normal.textColor;
+		tempColor2.a = 1;		itsScoreStyle1.normal.textColor = tempColor2;
+		Color tempColor3 = itsScoreStyle2.normal.textColor;
+		tempColor3.a = 1;		itsScoreStyle2.normal.textColor = tempColor3;
 		itsScore = 0;
 		itsBonusPoint = 0;		itsBonusRate = 0;
 		itsScoreString = "0";

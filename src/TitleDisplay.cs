@@ -43,10 +43,9 @@ public class TitleDisplay : MonoBehaviour {
 				}
 				break;
 			}
-			int temp0 = Mathf.RoundToInt (itsGoupPosY);
 			useGUILayout = false;
 			GUI.matrix = itsGuiMatrix;
-			GUI.BeginGroup (new Rect (620, temp0, 160, 100));
+			GUI.BeginGroup (new Rect (620, Mathf.RoundToInt (itsGoupPosY), 160, 100));
 			if (GUI.Button (new Rect (16, 9,128,82), string.Empty, itsTitleStyle))
 				if (itsTitlePhase == enumTitlePhase.RUN) {
 				}
