@@ -7,7 +7,7 @@ public class ScoreManager : MonoBehaviour {
 	public GUIStyle	itsScoreStyle2;
 	public GUIStyle	itsLabelStyle1;
 	public GUIStyle	itsLabelStyle2;
-	private	int	itsPhase;
+	private	itsScorePhaseIndex	itsPhase;
 	private	int	itsScore;
 	private	int	itsBonusPoint;
 	private	int	itsBonusRate;
@@ -31,7 +31,7 @@ public class ScoreManager : MonoBehaviour {
 	private	Matrix4x4	itsGuiMatrix;
 
 	public virtual void  Awake (){
-		itsPhase = 0;
+		itsPhase = itsScorePhaseIndex.INIT;
 		itsScore = 0;
 		itsBonusPoint = 0;
 		itsBonusRate = 0;
@@ -59,7 +59,7 @@ public class ScoreManager : MonoBehaviour {
 		itsLineHeight = (int)itsScoreStyle2.lineHeight;
 		itsScorePosX = 325;
 		itsScorePosY = 0;
-		// Starts below zero so the fade-in of phase 1 stays fully transparent for its first 0.2
+		// Starts below zero so the fade-in of OPENING stays fully transparent for its first 0.2
 		// seconds at 5 per second.
 		itsDisplayAlpha = -1;
 		// With itsScore still 0 this sets rank 11 and fills the upper string with all ten saved
@@ -71,7 +71,7 @@ public class ScoreManager : MonoBehaviour {
 		itsGuiMatrix = ScreenManager.GetGuiMatrix (Vector2.zero, 1,0);
 		// The short delay holds the table back before the fade-in starts.
 		yield return new WaitForSeconds (0.1f);
-		itsPhase = 1;
+		itsPhase = itsScorePhaseIndex.OPENING;
 	}
 	
 	public virtual void  OnGUI (){
@@ -80,7 +80,7 @@ public class ScoreManager : MonoBehaviour {
 		GUI.BeginGroup (new Rect (10, 10, 580, 480));
 		// OnGUI runs for each GUI event; the fades and moves step only on the frame's one repaint.
 		switch (itsPhase){
-		case 1:
+		case itsScorePhaseIndex.OPENING:
 			if (Event.current.type == EventType.Repaint) itsDisplayAlpha += 5 * Time.deltaTime;
 			Color tempColor0 = itsLabelStyle2.normal.textColor;
 			tempColor0.a = Mathf.Clamp01 (itsDisplayAlpha);		itsLabelStyle2.normal.textColor = tempColor0;
@@ -89,9 +89,9 @@ public class ScoreManager : MonoBehaviour {
 			GUI.Label (new Rect (300,  60, 180, 35), "High Score", itsLabelStyle2);
 			GUI.Label (new Rect (275, 100,  50, 350), itsIndexString, itsScoreStyle2);
 			if (0 < itsScoreRank) GUI.Label (new Rect (325, 100, 145, 350), itsHighscoreStringH, itsScoreStyle2);
-			if (1 < itsDisplayAlpha) itsPhase = 2;
+			if (1 < itsDisplayAlpha) itsPhase = itsScorePhaseIndex.INMENU;
 			break;
-		case 2:
+		case itsScorePhaseIndex.INMENU:
 			GUI.Label (new Rect (300,  60, 180, 35), "High Score", itsLabelStyle2);
 			GUI.Label (new Rect (275, 100,  50, 350), itsIndexString, itsScoreStyle2);
 			// Rank 10 means the score did not make the table, so it is marked with the out label
@@ -101,7 +101,7 @@ public class ScoreManager : MonoBehaviour {
 			if (itsScoreRank < 10)	GUI.Label ( new Rect (325, itsScorePosY + 34, 145, 350), itsHighscoreStringL, itsScoreStyle2);
 			if (itsScoreRank < 11)	GUI.Label ( new Rect (itsScorePosX, itsScorePosY, 145, 35), itsScoreString, itsScoreStyle1);
 			break;
-		case 3:
+		case itsScorePhaseIndex.POSTMENU:
 			if (Event.current.type == EventType.Repaint) itsDisplayAlpha -= 0.5f * Time.deltaTime;
 			Color tempColor2 = itsLabelStyle2.normal.textColor;
 			tempColor2.a = Mathf.Clamp01 (itsDisplayAlpha);		itsLabelStyle2.normal.textColor = tempColor2;
@@ -116,10 +116,10 @@ public class ScoreManager : MonoBehaviour {
 			if (itsScoreRank < 10)	GUI.Label ( new Rect (325, itsScorePosY + 34, 145, 350), itsHighscoreStringL, itsScoreStyle2);
 			if (itsScoreRank < 11)	GUI.Label ( new Rect (itsScorePosX, itsScorePosY, 145, 35), itsScoreString, itsScoreStyle1);
 			break;
-		case 4:
-			itsPhase = 5;
+		case itsScorePhaseIndex.PREGAME:
+			itsPhase = itsScorePhaseIndex.INGAME;
 			break;
-		case 5:
+		case itsScorePhaseIndex.INGAME:
 			GUI.Label ( new Rect ( 35, 400, 110, 25), "Score", itsLabelStyle1);		GUI.Label ( new Rect (itsScorePosX, itsScorePosY, 145, 35), itsScoreString, itsScoreStyle1);
 			if (0 < itsBonusPoint) {
 				GUI.Label ( new Rect ( 35, 240, 110, 25), "Bonus Point", itsLabelStyle1);
@@ -128,7 +128,7 @@ public class ScoreManager : MonoBehaviour {
 				GUI.Label ( new Rect (  0, 263 + 20 * 4, 145, 35), itsBonusRateString, itsScoreStyle1);
 			}
 			break;
-		case 6:
+		case itsScorePhaseIndex.TALLY:
 			GUI.Label ( new Rect ( 35, 400, 110, 25), "Score", itsLabelStyle1);		GUI.Label ( new Rect (itsScorePosX, itsScorePosY, 145, 35), itsScoreString, itsScoreStyle1);
 			if (0 < itsBonusPoint) {
 				// At 186.6 per second the bonus line moves 80 units, from 263 to the rate row at
@@ -157,13 +157,13 @@ public class ScoreManager : MonoBehaviour {
 				}
 			}
 			break;
-		case 7:
+		case itsScorePhaseIndex.POSTGAME:
 			if (Event.current.type == EventType.Repaint) itsScoreMove += Time.deltaTime;
 			if (1 <= itsScoreMove) {
 				itsScorePosX = 325;
 				if (itsScoreRank < 11) itsScorePosY = 100 + itsScoreRank * 34;
 				else  itsScorePosY = 0;
-				itsPhase = 2;
+				itsPhase = itsScorePhaseIndex.INMENU;
 			} else {
 				if (itsScoreRank < 11) {
 					// Over one second the score moves from (0, 423) to (325, 100 + rank * 34);
@@ -182,19 +182,19 @@ public class ScoreManager : MonoBehaviour {
 			if (itsScoreRank < 10)	GUI.Label ( new Rect (325, 100 + itsScoreRank * 34 + Mathf.RoundToInt (itsScoreMove * 34), 145, 350), itsHighscoreStringL, itsScoreStyle2);
 			if (itsScoreRank < 11)	GUI.Label ( new Rect (itsScorePosX, itsScorePosY, 145, 35), itsScoreString, itsScoreStyle1);
 			break;
-		case 9:
-			itsPhase = 10;
+		case itsScorePhaseIndex.ENDING:
+			itsPhase = itsScorePhaseIndex.ENDED;
 			break;
 		}
 		GUI.EndGroup ();
 	}
 
 	/// <summary>
-	/// Only counts during play (phase 5). Clears of 4 or more score a power of ten: 4 gives 1 and
+	/// Only counts during play (INGAME). Clears of 4 or more score a power of ten: 4 gives 1 and
 	/// 10 or more gives 1000000.
 	/// </summary>
 	public virtual void  AddScore (int theDeleteCount, int theCubeCount){
-		if (itsPhase == 5) {
+		if (itsPhase == itsScorePhaseIndex.INGAME) {
 			switch (theDeleteCount){
 				case 1:
 				case 2:
@@ -218,7 +218,7 @@ public class ScoreManager : MonoBehaviour {
 	}
 
 	public virtual void  EndMenu (){
-		itsPhase = 3;
+		itsPhase = itsScorePhaseIndex.POSTMENU;
 	}
 
 	public virtual void  StartGame (){
@@ -235,35 +235,35 @@ public class ScoreManager : MonoBehaviour {
 		itsScoreString = "0";
 		itsBonusPointString = "0";		itsBonusRateString = "0";
 		itsScoreMove = 0;
-		// The score starts at the bottom left, where phase 7 begins its slide.
+		// The score starts at the bottom left, where POSTGAME begins its slide.
 		itsScorePosX = 0;		itsScorePosY = 423;
 		itsBonusMove = 0;		itsBonusPosY = 263;
 		itsDisplayAlpha = 1;
-		itsPhase = 4;
+		itsPhase = itsScorePhaseIndex.PREGAME;
 	}
 
 	public virtual void  TallyUp (){
-		if (itsPhase == 5)	itsPhase = 6;
+		if (itsPhase == itsScorePhaseIndex.INGAME)	itsPhase = itsScorePhaseIndex.TALLY;
 	}
 
 	public virtual void  EndGame (){
 		// Ranking happens only after the tally, so bonus points count toward the high score.
-		if (itsPhase == 6) {
+		if (itsPhase == itsScorePhaseIndex.TALLY) {
 			TestHighscore ();
-			itsPhase = 7;
+			itsPhase = itsScorePhaseIndex.POSTGAME;
 		}
 	}
 
 	public virtual void  HideScore (){
-		if (itsPhase == 2)	itsPhase = 8;
+		if (itsPhase == itsScorePhaseIndex.INMENU)	itsPhase = itsScorePhaseIndex.HIDE;
 	}
 
 	public virtual void  ShowScore (){
-		if (itsPhase == 8)	itsPhase = 2;
+		if (itsPhase == itsScorePhaseIndex.HIDE)	itsPhase = itsScorePhaseIndex.INMENU;
 	}
 
 	public virtual void  QuitGame (){
-		itsPhase = 9;
+		itsPhase = itsScorePhaseIndex.ENDING;
 	}
 
 	/// <summary>
