@@ -64,7 +64,7 @@ public class GameCubeAction : MonoBehaviour
 	
 	public virtual void Update()
 	{
-		RaycastHit R;
+		RaycastHit hit;
 		
 		switch (this.itsPhase) {
 			case enumCubePhase.ENTER:
@@ -92,16 +92,16 @@ public class GameCubeAction : MonoBehaviour
 			break;
 			
 			case enumCubePhase.FALL:
-				if (Physics.Raycast(this.itsTransform.position, - Vector3.up, out R, 1.5f)) {
+				if (Physics.Raycast(this.itsTransform.position, - Vector3.up, out hit, 1.5f)) {
 					// Lands once the next frame's movement, with a 10% margin, would sink below
 					// the top of the cube hit by the ray.
-					if (this.itsTransform.position.y + GameCubeAction.itsStopMargin * Time.deltaTime < R.transform.position.y + 1) {
+					if (this.itsTransform.position.y + GameCubeAction.itsStopMargin * Time.deltaTime < hit.transform.position.y + 1) {
 						Vector3 position = this.itsTransform.position;
 						// Snaps to a half-unit row: a hit at y = -2.5 gives round(-1.0) - 0.5 =
 						// -1.5.
-						position.y = Mathf.Round(R.transform.position.y + 1.5f) - 0.5f;
+						position.y = Mathf.Round(hit.transform.position.y + 1.5f) - 0.5f;
 						this.itsTransform.position = position;
-						this.itsConnector.SetParent(R.transform);
+						this.itsConnector.SetParent(hit.transform);
 						// CubeStop decides whether this landing ends the game (OVER) or the cube
 						// settles (STOP).
 						if (GameCubeAction.itsGameSequence.CubeStop(this.itsTransform.position.y)) {

@@ -182,14 +182,14 @@ public class GameCubeRule : MonoBehaviour
 	
 	public virtual void StartMove()
 	{
-		Transform itsChild;
-		itsChild = null;
+		Transform cube;
+		cube = null;
 		
 		this.itsTestStatus = enumTestStatus.FALL;
 		itsMapTable[XyToIndex(this.itsPosX, this.itsPosY)] = null;
-		itsChild = this.itsConnector.RefChild();
-		if (itsChild) {
-			((GameCubeRule)itsChild.GetComponent(typeof(GameCubeRule))).StartMove();
+		cube = this.itsConnector.RefChild();
+		if (cube) {
+			((GameCubeRule)cube.GetComponent(typeof(GameCubeRule))).StartMove();
 		}
 	}
 	
@@ -213,8 +213,8 @@ public class GameCubeRule : MonoBehaviour
 		int count;
 		count = 0;
 		
-		int temp;
-		temp = 0;
+		int linkedCount;
+		linkedCount = 0;
 		
 		this.itsTestStatus = enumTestStatus.MARK;
 		count++;
@@ -224,10 +224,10 @@ public class GameCubeRule : MonoBehaviour
 			if (this.itsActualHand[i]) {
 				cube = this.GetNextCube(i);
 				if (cube) {
-					temp = cube.SearchCubeSub((i + 2) % 4);
-					if (0 < temp) {
+					linkedCount = cube.SearchCubeSub((i + 2) % 4);
+					if (0 < linkedCount) {
 						this.itsLinkedCube[i] = cube;
-						count += temp;
+						count += linkedCount;
 					}
 				}
 			}
@@ -245,8 +245,8 @@ public class GameCubeRule : MonoBehaviour
 		int count;
 		count = 0;
 		
-		int temp;
-		temp = 0;
+		int linkedCount;
+		linkedCount = 0;
 		
 		// Visits only settled cubes not yet in this search. MARK stops loops, and the cube must
 		// have an arm facing back toward the caller.
@@ -262,10 +262,10 @@ public class GameCubeRule : MonoBehaviour
 						if (this.itsActualHand[i]) {
 							cube = this.GetNextCube(i);
 							if (cube) {
-								temp = cube.SearchCubeSub((i + 2) % 4);
-								if (0 < temp) {
+								linkedCount = cube.SearchCubeSub((i + 2) % 4);
+								if (0 < linkedCount) {
 									this.itsLinkedCube[i] = cube;
-									count += temp;
+									count += linkedCount;
 								}
 							}
 						}

@@ -25,19 +25,19 @@ public class GameCubesManager : MonoBehaviour
 		
 		Transform child;
 		child = null;
-		StandbyQueue reUse;
-		reUse = null;
+		StandbyQueue nextTop;
+		nextTop = null;
 		
 		// Reuses the oldest standby cube before making a new one. The queue is a linked list from
 		// Top to End.
 		if (this.itsStandbyQueueTop) {
 			child = this.itsStandbyQueueTop.transform;
-			reUse = this.itsStandbyQueueTop.RefQueueNext();
-			if (reUse) {
+			nextTop = this.itsStandbyQueueTop.RefQueueNext();
+			if (nextTop) {
 				// Unlinks the taken cube so that its next link does not survive when it is queued
 				// again.
 				this.itsStandbyQueueTop.SetQueueNext(null);
-				this.itsStandbyQueueTop = reUse;
+				this.itsStandbyQueueTop = nextTop;
 			}else {
 				this.itsStandbyQueueTop = null;
 				this.itsStandbyQueueEnd = null;

@@ -32,15 +32,15 @@ public class HelpManager : MonoBehaviour
 	//
 	public IEnumerator Start()
 	{
-		int _drpCnt;
+		int _page;
 
 		itsPageLtString = "page:";
 		itsPageLength = itsHelpText.Length;
 		itsHelpString = new string[itsPageLength];
 		itsPageRtString = new string[itsPageLength];
-		for( _drpCnt = 0 ; _drpCnt < itsPageLength ; _drpCnt ++ ){
-			itsHelpString[_drpCnt] = itsHelpText[_drpCnt].text;
-			itsPageRtString[_drpCnt] = (_drpCnt+1).ToString() + " / " + itsPageLength;
+		for( _page = 0 ; _page < itsPageLength ; _page ++ ){
+			itsHelpString[_page] = itsHelpText[_page].text;
+			itsPageRtString[_page] = (_page+1).ToString() + " / " + itsPageLength;
 		}
 		// Clamps the remembered page into range in case the page count changed; with no pages this
 		// yields -1.
@@ -64,16 +64,16 @@ public class HelpManager : MonoBehaviour
 	//
 	public void OnGUI()
 	{
-		float _actCnt;
-		float _drpCal;
+		float _elapsed;
+		float _angle;
 		
 		useGUILayout = false;
 		if( itsHelpPhase == enumHelpPhase.OPENING ){
-			_actCnt = Time.time - itsTrembleStart;
+			_elapsed = Time.time - itsTrembleStart;
 			// Damped cosine tremble for the opening: starts at 3, oscillates 25 rad per second and
 			// decays by e^-3 each second.
-			_drpCal = Mathf.Cos( _actCnt * 25 ) * Mathf.Exp( -_actCnt * 3 ) * 3;
-			GUI.matrix = ScreenManager.GetGuiMatrix( new Vector2(0.5f,0.5f), 1, _drpCal );
+			_angle = Mathf.Cos( _elapsed * 25 ) * Mathf.Exp( -_elapsed * 3 ) * 3;
+			GUI.matrix = ScreenManager.GetGuiMatrix( new Vector2(0.5f,0.5f), 1, _angle );
 		}else{
 			GUI.matrix = itsGuiMatrix;
 		}

@@ -83,7 +83,7 @@ public class ScreenManager : MonoBehaviour
 
     void SetupAspect()
     {
-        float theNum;
+        float theViewRatio;
 
 
         itsCurrentAspect = 90.0f * itsCurrentWidth / itsCurrentHeight;
@@ -118,10 +118,10 @@ public class ScreenManager : MonoBehaviour
             itsGuiScale = 1.0f * itsCurrentHeight / itsStandardHeight;
             // Fraction of the screen width the scaled design covers: 1280x960 on 1920x1080 scales
             // by 1.125, covering 1440/1920 = 0.75, so the offset is 0.125.
-            theNum = (itsStandardWidth * itsGuiScale) / itsCurrentWidth;
+            theViewRatio = (itsStandardWidth * itsGuiScale) / itsCurrentWidth;
 
-            itsGuiOffset = new Vector2((1 - theNum) / 2, 0);
-            itsGuiView = new Vector2(theNum, 1);
+            itsGuiOffset = new Vector2((1 - theViewRatio) / 2, 0);
+            itsGuiView = new Vector2(theViewRatio, 1);
 
 
         }
@@ -129,10 +129,10 @@ public class ScreenManager : MonoBehaviour
         {
 
             itsGuiScale = 1.0f * itsCurrentWidth / itsStandardWidth;
-            theNum = (itsStandardHeight * itsGuiScale) / itsCurrentHeight;
+            theViewRatio = (itsStandardHeight * itsGuiScale) / itsCurrentHeight;
 
-            itsGuiOffset = new Vector2(0, (1 - theNum) / 2);
-            itsGuiView = new Vector2(1, theNum);
+            itsGuiOffset = new Vector2(0, (1 - theViewRatio) / 2);
+            itsGuiView = new Vector2(1, theViewRatio);
         }
 
 

@@ -10,14 +10,14 @@ public class TitleDisplay : MonoBehaviour {
 	/// it off screen, and HIDE draws nothing.
 	/// </summary>
 	private	 enumTitlePhase	itsTitlePhase;
-	private	float	itsGoupPosY;
+	private	float	itsGroupPosY;
 	private	float	itsGroupSpeedY;
 	private	Matrix4x4	itsGuiMatrix;
 
 	public virtual void  Start (){
 		// The banner starts at -100, fully above its 100-unit group, and drops at 150 per second
 		// to rest at 50, which takes one second.
-		itsGoupPosY = -100;
+		itsGroupPosY = -100;
 		itsTitlePhase = enumTitlePhase.OPENING;
 		itsGuiMatrix = ScreenManager.GetGuiMatrix (Vector2.zero, 1,0);
 	}
@@ -28,24 +28,24 @@ public class TitleDisplay : MonoBehaviour {
 			if (Event.current.type == EventType.Repaint)
 			switch (itsTitlePhase){
 			case enumTitlePhase.OPENING:
-				itsGoupPosY += 150 * Time.deltaTime;
-				if (50 < itsGoupPosY) {
-					itsGoupPosY = 50;
+				itsGroupPosY += 150 * Time.deltaTime;
+				if (50 < itsGroupPosY) {
+					itsGroupPosY = 50;
 					itsTitlePhase = enumTitlePhase.RUN;
 				}
 				break;
 			case enumTitlePhase.ENDING:
 				// Leaves at 50 per second, so going out takes three seconds against one coming in.
-				itsGoupPosY -= 50 * Time.deltaTime;
-				if (itsGoupPosY < -100) {
-					itsGoupPosY = -100;
+				itsGroupPosY -= 50 * Time.deltaTime;
+				if (itsGroupPosY < -100) {
+					itsGroupPosY = -100;
 					itsTitlePhase = enumTitlePhase.ENDED;
 				}
 				break;
 			}
 			useGUILayout = false;
 			GUI.matrix = itsGuiMatrix;
-			GUI.BeginGroup (new Rect (620, Mathf.RoundToInt (itsGoupPosY), 160, 100));
+			GUI.BeginGroup (new Rect (620, Mathf.RoundToInt (itsGroupPosY), 160, 100));
 			if (GUI.Button (new Rect (16, 9,128,82), string.Empty, itsTitleStyle))
 				if (itsTitlePhase == enumTitlePhase.RUN) {
 				}
