@@ -30,7 +30,7 @@ public class MasterController : MonoBehaviour
 	{
 		itsGuiMatrix = ScreenManager.GetGuiMatrix( Vector2.zero, 1, 0.0f );
 		yield return new WaitForSeconds( 0.5f );
-		// Each loop shows the menu and waits for a result; result 1 plays a game, any other value
+		// Each loop shows the menu and waits for a result; START plays a game, any other value
 		// quits.
 		while( itsPhase < enumMasterPhase.END ){
 			yield return new WaitForSeconds( 0.1f );
@@ -44,7 +44,7 @@ public class MasterController : MonoBehaviour
 			}
 			yield return new WaitForSeconds( 0.1f );
 			switch( itsResult ){
-			case 1 :
+			case (int)enumMenuCommand.START :
 				itsPhase = enumMasterPhase.GAME;
 				itsResult = 0;
 				StartCoroutine( itsMenuManager.StartGame() );
