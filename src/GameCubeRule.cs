@@ -338,7 +338,7 @@ public class GameCubeRule : MonoBehaviour
 		int index;
 		index = 0;
 		
-		for (index = 71; 0 <= index; index--) {
+		for (index = GameCubeRule.itsMapTable.Length - 1; 0 <= index; index--) {
 			if (GameCubeRule.itsMapTable[index]) {
 				break;
 			}
@@ -368,7 +368,7 @@ public class GameCubeRule : MonoBehaviour
 			GameCubeRule.itsLinkTableR = new bool[6] { 	false, false, false, false, true, true };
 		}
 		
-		for (index = 0; index < 72; index++) {
+		for (index = 0; index < GameCubeRule.itsMapTable.Length; index++) {
 			GameCubeRule.itsMapTable[index] = null;
 		}
 	}
