@@ -53,7 +53,7 @@ public class GameCubeRule : MonoBehaviour
 		this.itsCubeLinkInstance = new GameObject[4]{ null, null, null, null};
 		
 		for (i = 0; i < 4; i++) {
-			this.itsCubeLinkInstance[i] = (GameObject)UnityEngine.Object.Instantiate(this.itsCubeLink, this.itsTransform.position + new Vector3(0f, 0.23f, - 0.5f), Quaternion.identity);
+			this.itsCubeLinkInstance[i] = UnityEngine.Object.Instantiate(this.itsCubeLink, this.itsTransform.position + new Vector3(0f, 0.23f, - 0.5f), Quaternion.identity);
 			this.itsCubeLinkInstance[i].transform.parent = this.itsTransform;
 			this.itsCubeLinkInstance[i].transform.RotateAround(this.itsTransform.position, Vector3.forward, i * 90);
 		}

@@ -44,7 +44,7 @@ public class GameCubesManager : MonoBehaviour
 			}
 		}else {
 			// New cubes spawn off to the side. Their real position is set below.
-			theCube = (GameObject)UnityEngine.Object.Instantiate(this.itsGameCube, new Vector3(this.itsCubeCounter, 10, 0f), Quaternion.identity);
+			theCube = UnityEngine.Object.Instantiate(this.itsGameCube, new Vector3(this.itsCubeCounter, 10, 0f), Quaternion.identity);
 			theCube.name = "GameCube" + itsCubeCounter.ToString("D3");
 			theCube.GetComponent<StandbyQueue>().SetHost(this);
 			child = theCube.transform;

@@ -179,7 +179,7 @@ public class GameSequence : MonoBehaviour
 			itsScoreManager.StartGame();
 			GameCubeRule.InitializeTable();
 			yield return new WaitForSeconds( 0.5f );
-			itsBgmInstance = (GameObject)Instantiate( itsBgm );
+			itsBgmInstance = Instantiate( itsBgm );
 			itsBgmPlayer = (BgmPlayer)itsBgmInstance.GetComponent( typeof(BgmPlayer) );
 			yield return null;
 			itsTotalBlocks = 0;

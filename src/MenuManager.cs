@@ -229,7 +229,7 @@ public class MenuManager : MonoBehaviour
 			
 			yield return new WaitForSeconds(0.1f);
 			
-			itsBgmInstance = Object.Instantiate(itsBgm) as GameObject;
+			itsBgmInstance = Object.Instantiate(itsBgm);
 			itsBgmPlayer = itsBgmInstance.GetComponent(typeof(BgmPlayer)) as BgmPlayer;
 			
 			yield return new WaitForSeconds(0.5f);
@@ -251,7 +251,7 @@ public class MenuManager : MonoBehaviour
 					
 					yield return new WaitForSeconds(0.3f);
 					
-					itsHelpInstance = Object.Instantiate(itsHelpInfo) as GameObject;
+					itsHelpInstance = Object.Instantiate(itsHelpInfo);
 					// A destroyed Unity object compares as false, so this waits until the help
 					// object destroys itself.
 					while (itsHelpInstance)
